@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class PlaySoundOnActivate : MonoBehaviour
+{
+    public AudioMng.Clip clip;
+
+    private void OnEnable()
+    {
+        // This plays through the shared audio manager each time the object is enabled.
+        GameLogic.Instance.audioMng.Play(AudioMng.Clip.PlayerDead);
+    }
+}
