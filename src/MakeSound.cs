@@ -8,7 +8,7 @@ public class MakeSound : MonoBehaviour
 
 	public void MakeFootStep(int i) 
 	{
-		if(GameLogic.Instance.player.PlayerState == Player.State.Ground)
+		if(GameLogic.Instance.player.PlayerState == Player.State.Walking)
 		{
 			// An argument of 1 picks the left foot; any other value plays the right foot.
 			if(i == 1)

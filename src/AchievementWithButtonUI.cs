@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+public class AchievementWithButtonUI : MonoBehaviour
+{
+    public TextMeshProUGUI txtName;
+    public TextMeshProUGUI txtDescription;
+    public Image imgIcon;
+    public Button btnStatus;
+}
