@@ -133,6 +133,8 @@ namespace UnityEngine
 
         /// <summary>A trigger stays set (GetBool reads true) until a clip would consume it.</summary>
         public void SetTrigger(string name) { parameters[name] = true; }
+
+        internal void ResetParameters() { parameters.Clear(); }
     }
 
     public class AudioSource : Behaviour

@@ -20,6 +20,12 @@ namespace UnityEngine
         static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static string pendingScene;
 
+        /// <summary>Every object of the loaded scene, inactive ones included, in creation order.</summary>
+        public static GameObject[] AllObjects()
+        {
+            return Objects.ToArray();
+        }
+
         /// <summary>Registers the code that builds the scene of that name (the host's scene files).</summary>
         public static void RegisterScene(string sceneName, Action build)
         {
@@ -168,6 +174,12 @@ namespace UnityEngine
                 return;
             foreach (GameObject d in Subtree(g, true).ToArray())
             {
+                // An animator that is switched off forgets its parameters, as Unity's does.
+                foreach (Animator a in d.components.OfType<Animator>())
+                {
+                    if (!nowActive)
+                        a.ResetParameters();
+                }
                 foreach (MonoBehaviour mb in d.components.OfType<MonoBehaviour>().ToArray())
                 {
                     if (nowActive)
