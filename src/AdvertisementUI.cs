@@ -14,11 +14,12 @@ public class AdvertisementUI : MonoBehaviour
     
     public static void InitAdvertisements()
     {
+        Advertisement.Initialize(advertismentAppID);
     }
 
     public bool AdsRemoved
     {
-        get { return adsRemoved; }
+        get { return adsRemoved || areAdsRemoved; }
         set { adsRemoved = value;  }
     }
 

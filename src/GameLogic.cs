@@ -1447,10 +1447,12 @@ public class GameLogic : MonoBehaviour
         }
         // Queued score is added before the stats and the high-score check read it.
         gameUI.AddAllScoreFromQueue();
+        // Reads index 9, so Highscores needs at least 10 entries. It is read before the stats put the
+        // score into the table.
+        bool isNewHighscore = score > Instance.profile.Highscores[9];
         Instance.profile.UpdateProfileStats(monstersDefeated, score, skilsUnlocked);
 
-        // Reads index 9, so Highscores needs at least 10 entries.
-        if (score > Instance.profile.Highscores[9])
+        if (isNewHighscore)
         {
             gameUI.gameOverScreenList.Add(GameUI.GameOverScreen.NewHighScore);
             achiMng.UpdateAchievement(Achievement.Id.GetHighScoreX, score);

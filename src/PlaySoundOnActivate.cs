@@ -6,7 +6,7 @@ public class PlaySoundOnActivate : MonoBehaviour
 
     private void OnEnable()
     {
-        // This plays through the shared audio manager each time the object is enabled.
-        GameLogic.Instance.audioMng.Play(AudioMng.Clip.PlayerDead);
+        // This plays the clip through the shared audio manager each time the object is enabled.
+        GameLogic.Instance.audioMng.Play(clip);
     }
 }

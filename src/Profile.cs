@@ -180,10 +180,9 @@ public class Profile : MonoBehaviour
     {
         if (tutorialFinished == false)
         {
+            tutorialFinished = true;
             SaveReferenceSchema();
         }
-
-        tutorialFinished = true;
     }
 
     public void SaveNewSkinPurchase()

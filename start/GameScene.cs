@@ -420,8 +420,8 @@ public static class GameScene
             Txt("txtPage" + (i + 1), page.transform, pages[i]);
         }
         tutorial.txtPage = Txt("txtPage", ui.pnlTutorial.transform);
-        tutorial.btnLeft = Btn("btnLeft", ui.pnlTutorial.transform, tutorial.btnLeft_OnPointerDown);
-        tutorial.btnRight = Btn("btnRight", ui.pnlTutorial.transform, tutorial.btnRight_OnPointerDown);
+        tutorial.btnLeft = Down("btnLeft", ui.pnlTutorial.transform, tutorial.btnLeft_OnPointerDown);
+        tutorial.btnRight = Down("btnRight", ui.pnlTutorial.transform, tutorial.btnRight_OnPointerDown);
     }
 
     static GameObject AchievementRow(bool withSlider)
@@ -453,7 +453,7 @@ public static class GameScene
         ui.pnlBuyLife = Inactive(Ui("pnlBuyLife", canvas, typeof(BuyLifeUI)));
         ui.pnlBuyLife.GetComponent<BuyLifeUI>().txtCoinStatus = Txt("txtCoinStatus", ui.pnlBuyLife.transform);
         Txt("txtBuyLife", ui.pnlBuyLife.transform, "OUT OF LIVES! Continue for 10 coins?");
-        Btn("btnBuyLife", ui.pnlBuyLife.transform, () => logic.store.btnBuyLife_OnPointerDown());
+        Down("btnBuyLife", ui.pnlBuyLife.transform, () => logic.store.btnBuyLife_OnPointerDown());
         Btn("btnDeclineLife", ui.pnlBuyLife.transform, () => { ui.pnlBuyLife.SetActive(false); logic.GameOver(); });
 
         ui.pnlGameOverScreens = Inactive(Ui("pnlGameOverScreens", canvas));
@@ -518,9 +518,9 @@ public static class GameScene
         Txt("txtConversion", t, "Convert omamori to coins:");
         store.txtConversionOmamori = Txt("txtConversionOmamori", t);
         store.txtConversionCoins = Txt("txtConversionCoins", t);
-        store.btnPackages = Btn("btnPackages", t, store.evTrigPackages_OnPointerDown);
-        store.btnAdvertisement = Btn("btnAdvertisement", t, store.evTrigAds_OnPointerDown);
-        store.btnSkins = Btn("btnSkins", t, store.evTrigSkins_OnPointerDown);
+        store.btnPackages = Down("btnPackages", t, store.evTrigPackages_OnPointerDown);
+        store.btnAdvertisement = Down("btnAdvertisement", t, store.evTrigAds_OnPointerDown);
+        store.btnSkins = Down("btnSkins", t, store.evTrigSkins_OnPointerDown);
         Close("btnCloseStore", ui.pnlStore);
 
         // Coin packs: two for money, one converting omamori.

@@ -184,19 +184,15 @@ public static class Host
         {
             case "click":
                 Button button = target.GetComponent<Button>();
-                if (button != null)
-                {
-                    if (!button.interactable)
-                        return w[1] + " is not interactable.";
-                    button.onClick.Invoke();
-                }
-                else if (target.GetComponents<IPointerClickHandler>().Length > 0)
-                {
-                    foreach (IPointerClickHandler h in target.GetComponents<IPointerClickHandler>())
-                        h.OnPointerClick(new PointerEventData());
-                }
-                else
+                IPointerClickHandler[] handlers = target.GetComponents<IPointerClickHandler>();
+                if (button == null && handlers.Length == 0)
                     return w[1] + " can't be clicked.";
+                if (button != null && !button.interactable && handlers.Length == 0)
+                    return w[1] + " is not interactable.";
+                if (button != null && button.interactable)
+                    button.onClick.Invoke();
+                foreach (IPointerClickHandler h in handlers)
+                    h.OnPointerClick(new PointerEventData());
                 break;
             case "set":
                 if (w.Length < 3)

@@ -55,6 +55,14 @@ public static class SceneKit
         return b;
     }
 
+    /// <summary>A button whose handler runs from an event trigger on pointer down.</summary>
+    public static Button Down(string name, Transform parent, UnityAction onPointerDown)
+    {
+        Button b = Btn(name, parent, null);
+        b.gameObject.AddComponent<PointerDownTrigger>().onPointerDown.AddListener(onPointerDown);
+        return b;
+    }
+
     /// <summary>A button that closes the panel it sits on.</summary>
     public static Button Close(string name, GameObject panel)
     {
