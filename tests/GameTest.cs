@@ -83,6 +83,22 @@ public abstract class GameTest : IDisposable
         Logic.keepStreamLane = true;
     }
 
+    /// <summary>Waits for the coin stream lane (where scrolls, abilities and monsters go) to reach the
+    /// sheep's top lane, then keeps it there, as keepStreamLane does for a delayed spawn.</summary>
+    protected static void StreamLaneOnTop()
+    {
+        WaitUntil(() => Logic.CoinStreamLane == 0);
+        new GameObject("laneKeeper").AddComponent<LaneKeeper>();
+    }
+
+    class LaneKeeper : MonoBehaviour
+    {
+        void Update()
+        {
+            GameLogic.Instance.keepStreamLane = true;
+        }
+    }
+
     /// <summary>Quits and starts the program again on the same data folder.</summary>
     protected static void RestartProgram()
     {
