@@ -83,6 +83,15 @@ public abstract class GameTest : IDisposable
         Logic.keepStreamLane = true;
     }
 
+    /// <summary>Holes in every lane from now on, until the sheep is out of lives.</summary>
+    protected static void LoseAllLives()
+    {
+        Logic.platformSpawnChance = 0f;
+        Logic.bottomHoleSpawnChance = 1f;
+        Logic.maxPlatformsInRow = 4;
+        WaitUntil(() => Logic.gameUI.pnlBuyLife.activeInHierarchy, 300f);
+    }
+
     /// <summary>Waits for the coin stream lane (where scrolls, abilities and monsters go) to reach the
     /// sheep's top lane, then keeps it there, as keepStreamLane does for a delayed spawn.</summary>
     protected static void StreamLaneOnTop()
