@@ -52,6 +52,7 @@ public static class Host
         Advertisement.Reset();
         Quit = false;
         clipStarted.Clear();
+        nextFootStep = 0f;
         Application.quitting -= OnQuit;
         Application.quitting += OnQuit;
         Engine.RegisterScene("Game", GameScene.Build);

@@ -13,16 +13,18 @@ public class GameOverTests : GameTest
         Do("click btnBuyLife");
         Assert.Contains("txtInfo: Not enough coins.", Screen());
         Assert.Equal(0, Logic.Lives);
+        Logic.store.AddCoins(1);
+        Assert.Contains("txtCoinStatus: Get extra coins. (You have 8 )", Do("wait 0.1", "screen"));
         Do("click btnOk", "click btnDeclineLife");
         Assert.Equal(GameLogic.GameState.GameOver, Logic.GetGameState);
 
         // 100 coins from the store, then out of lives again.
         Do("p", "click btnExitToMenu", "click btnStore", "click coinPack100", "click btnConfirm", "click btnCloseStore");
-        Assert.Equal(107, Logic.store.Coins);
+        Assert.Equal(108, Logic.store.Coins);
         StartClassic();
         LoseAllLives();
         Do("click btnBuyLife");
-        Assert.Equal(97, Logic.store.Coins);
+        Assert.Equal(98, Logic.store.Coins);
         Assert.Equal(1, Logic.Lives);
         Assert.Equal(GameLogic.GameState.Countdown, Logic.GetGameState);
         Assert.DoesNotContain("btnBuyLife", Screen());
@@ -46,6 +48,8 @@ public class GameOverTests : GameTest
         Assert.Contains("txtBeltChallengeName: WHITE BELT CHALLENGE", Screen());
         Do("click btnNextBeltProgress");
         Assert.Contains("txtOmamoriEarned", Screen());
+        // The reward panel plays its own clip (PlaySoundOnActivate).
+        Assert.Equal("CollectCoin", Logic.audioMng.soundSource.clip.name);
         Assert.Equal(1, Logic.store.Omamori);
         Assert.Equal(8, Logic.store.Coins);
         Do("click btnNextReward");

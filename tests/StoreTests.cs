@@ -85,6 +85,7 @@ public class StoreTests : GameTest
         WaitUntil(() => Logic.player.PlayerState == Player.State.BurnedToFrost);
         Assert.Equal("burnedSheep", Logic.store.skinsUI.sheepSkin.material.name);
         Assert.False(Logic.player.playerAnimator.enabled);
+        Assert.True(Find<AudioSource>("fireEffect(Clone)").isPlaying);
         WaitUntil(() => Logic.Lives == 2);
         Assert.Same(night.skinMat, Logic.store.skinsUI.sheepSkin.material);
         Assert.True(Logic.player.playerAnimator.enabled);

@@ -35,8 +35,18 @@ namespace UnityEngine
         /// <summary>Clears every object and loads the named scene: its objects are built, then awoken.</summary>
         public static void LoadScene(string sceneName)
         {
-            foreach (GameObject g in Objects.ToArray())
-                DestroyNow(g);
+            // The old scene is told it goes away before any of it is gone.
+            MonoBehaviour[] old = Behaviours().Where(mb => mb.awoken).ToArray();
+            foreach (MonoBehaviour mb in old.Where(Runs))
+                Call(mb, "OnDisable");
+            foreach (MonoBehaviour mb in old)
+                Call(mb, "OnDestroy");
+            foreach (GameObject g in Objects)
+            {
+                g.destroyed = true;
+                foreach (Component c in g.components)
+                    c.destroyed = true;
+            }
             Objects.Clear();
             coroutines.Clear();
             pendingDestroys.Clear();
