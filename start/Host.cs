@@ -252,7 +252,7 @@ public static class Host
         List<string> parts = new List<string>();
         TMP_Text tmp = g.GetComponent<TMP_Text>();
         if (tmp != null && tmp.text.Length > 0)
-            parts.Add(g.name + ": " + Regex.Replace(tmp.text, "<[^>]*>", string.Empty).Replace("\n", " / ").Trim());
+            parts.Add(g.name + ": " + Regex.Replace(Regex.Replace(tmp.text, "<[^>]*>", string.Empty).Trim(), " *\n *", " / "));
         Button button = g.GetComponent<Button>();
         if (button != null)
             parts.Add("[" + g.name + "]" + (button.interactable ? string.Empty : " (disabled)"));
