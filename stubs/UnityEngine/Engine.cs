@@ -361,7 +361,7 @@ namespace UnityEngine
 
         static bool Serialised(FieldInfo f)
         {
-            if (f.IsInitOnly || f.IsNotSerialized)
+            if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)))
                 return false;
             return f.IsPublic || f.GetCustomAttribute<SerializeField>() != null;
         }
@@ -397,7 +397,7 @@ namespace UnityEngine
                     copy.Add(CopyValue(item, map));
                 return copy;
             }
-            if (type.IsClass && type != typeof(string) && type.IsSerializable)
+            if (type.IsClass && type != typeof(string) && type.IsDefined(typeof(SerializableAttribute), false))
             {
                 object copy = Activator.CreateInstance(type);
                 foreach (FieldInfo f in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
