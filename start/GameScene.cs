@@ -86,7 +86,7 @@ public static class GameScene
         ui.backgroundCollider = backgroundCollider;
         ui.beltMat = new Material("beltMat");
         sheepBelt.material = ui.beltMat;
-        ui.imgBackgroundColorOverlay = Img("imgBackgroundColorOverlay", canvas.transform);
+        ui.imgBackgroundColorOverlay = Img("imgBackgroundColorOverlay", backgroundParent.transform);
         player.BrokenBackground = Inactive(Img("BrokenBackground", canvas.transform).gameObject);
         BuildHud(ui, logic);
         BuildEndLevel(ui);

@@ -262,9 +262,14 @@ public static class Host
         Toggle toggle = g.GetComponent<Toggle>();
         if (toggle != null)
             parts.Add(g.name + " = " + (toggle.isOn ? "on" : "off"));
+        if (button == null && g.GetComponent<IPointerClickHandler>() != null)
+            parts.Add("[" + g.name + "]");
         Sequence token = g.GetComponent<Sequence>();
         if (token != null && button == null)
             parts.Add("(" + g.GetComponent<Image>().sprite.name + ")");
+        Image image = g.GetComponent<Image>();
+        if (image != null && button == null && g.name.StartsWith("img"))
+            parts.Add("<" + g.name + (image.sprite != null ? ": " + image.sprite.name : string.Empty) + ">");
         if (parts.Count > 0)
             sb.Append(' ', depth * 2).AppendLine(string.Join("  ", parts));
         for (int i = 0; i < g.transform.childCount; i++)
