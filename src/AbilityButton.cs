@@ -28,10 +28,6 @@ public class AbilityButton : MonoBehaviour
 
     public void OnClick()
     {
-        if (!btnAbility.interactable)
-        {
-            return;
-        }
         if (GameLogic.Instance.player.Attack(storedAbilityID, multiplier))
         {
             ResetMultiplier();

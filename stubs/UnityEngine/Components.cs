@@ -36,8 +36,6 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled = true;
-
         public virtual bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit();
@@ -82,7 +80,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material material;
 
         public Bounds bounds

@@ -228,12 +228,6 @@ namespace UnityEngine
             set { gameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return gameObject.tag; }
-            set { gameObject.tag = value; }
-        }
-
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
@@ -258,11 +252,6 @@ namespace UnityEngine
                     Engine.Call(mb, value ? "OnEnable" : "OnDisable");
             }
         }
-
-        public bool isActiveAndEnabled
-        {
-            get { return _enabled && gameObject.activeInHierarchy; }
-        }
     }
 
     public class Coroutine
@@ -283,11 +272,6 @@ namespace UnityEngine
             Engine.coroutines.Add(c);
             Engine.Step(c);
             return c;
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.coroutines.RemoveAll(c => c.owner == this);
         }
     }
 }

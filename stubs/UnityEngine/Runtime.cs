@@ -51,16 +51,14 @@ namespace UnityEngine
     public static class Input
     {
         static HashSet<KeyCode> down = new HashSet<KeyCode>();
-        static HashSet<KeyCode> held = new HashSet<KeyCode>();
         static Dictionary<string, float> axes = new Dictionary<string, float>();
         static bool mouseDown, mouseHeld;
-        static Touch[] touches = new Touch[0];
+        static readonly Touch[] touches = new Touch[0];
 
         /// <summary>Host: the key goes down for the coming frame (and is held during it).</summary>
         public static void PressKey(KeyCode key)
         {
             down.Add(key);
-            held.Add(key);
         }
 
         /// <summary>Host: holds an axis ("Horizontal", "Jump") at a value until it is set again.</summary>
@@ -75,18 +73,10 @@ namespace UnityEngine
             mouseDown = mouseHeld = true;
         }
 
-        /// <summary>Host: the fingers on the screen for the coming frame.</summary>
-        public static void SetTouches(params Touch[] fingers)
-        {
-            touches = fingers;
-        }
-
         internal static void EndFrame()
         {
             down.Clear();
-            held.Clear();
             mouseDown = mouseHeld = false;
-            touches = new Touch[0];
         }
 
         public static void Reset()
@@ -96,11 +86,10 @@ namespace UnityEngine
         }
 
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
 
         public static float GetAxis(string axisName)
         {
-            if (axisName == "Jump" && held.Contains(KeyCode.Space))
+            if (axisName == "Jump" && down.Contains(KeyCode.Space))
                 return 1f;
             float v;
             return axes.TryGetValue(axisName, out v) ? v : 0f;
