@@ -30,22 +30,28 @@ public class MonsterTests : GameTest
     public void ScrollsUnlockAbilitiesThatChargeTheirButtonAndMonstersAttackOrAreDefeated()
     {
         RabbitUnlocked();
+        Logic.startLevelTime = 120f;
         AbilityButton rabbit = Logic.gameUI.abiButtons[0];
         WaitUntil(() => rabbit.imgFeedback.gameObject.activeSelf);
 
-        // The first rabbit is left alone: it attacks when near and knocks the sheep out.
+        // The first rabbit is long-jumped into.
+        WaitUntil(() => MonsterAhead() != null && MonsterAhead().transform.position.x - Logic.player.transform.position.x < 2.5f);
+        Do("q");
+        WaitUntil(() => Logic.MonstersDefeated[(int)Monster.Id.Rabbit] == 1, 5f);
+
+        // The next one is left alone: it attacks when near and knocks the sheep out.
         WaitUntil(() => MonsterAhead() != null);
-        Monster first = MonsterAhead();
-        WaitUntil(() => first.GetComponentInChildren<Animator>().GetBool("Attack"));
+        Monster second = MonsterAhead();
+        WaitUntil(() => second.GetComponentInChildren<Animator>().GetBool("Attack"));
         WaitUntil(() => Logic.player.PlayerState == Player.State.KnockedOut, 5f);
         WaitUntil(() => Logic.Lives == 2, 10f);
 
-        // The next one is attacked with key 1 while it is still ahead.
+        // The third one is attacked with key 1 while it is still ahead.
         WaitUntil(() => Logic.GetGameState == GameLogic.GameState.Play);
         WaitUntil(() => MonsterAhead() != null && MonsterAhead().transform.position.x - Logic.player.transform.position.x < 5f);
         Do("1");
         Assert.True(MonsterAhead() == null);
-        WaitUntil(() => Logic.MonstersDefeated[(int)Monster.Id.Rabbit] == 1, 10f);
+        WaitUntil(() => Logic.MonstersDefeated[(int)Monster.Id.Rabbit] == 2, 30f);
         Assert.Equal(2, Logic.Lives);
     }
 
