@@ -77,10 +77,4 @@ public static class SceneKit
         s.wholeNumbers = whole;
         return s;
     }
-
-    public static T Get<T>(GameObject g) where T : Component
-    {
-        T c = g.GetComponent<T>();
-        return c ? c : g.AddComponent<T>();
-    }
 }
