@@ -75,7 +75,7 @@ public static class Host
     }
 
     /// <summary>Sets a private serialised field, as the inspector does.</summary>
-    public static void SetField(object target, string field, object value)
+    static void SetField(object target, string field, object value)
     {
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }

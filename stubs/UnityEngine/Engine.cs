@@ -220,7 +220,7 @@ namespace UnityEngine
             if (obj is GameObject g)
             {
                 bool active = g.activeInHierarchy;
-                foreach (GameObject d in Subtree(g, true).Concat(AllDescendants(g)).Distinct().ToArray())
+                foreach (GameObject d in new[] { g }.Concat(AllDescendants(g)).ToArray())
                 {
                     foreach (Component c in d.components.ToArray())
                         DestroyComponent(c, active && d.activeInHierarchy);
