@@ -192,8 +192,11 @@ public static class GameScene
         {
             logic.abilityPrefabs.Add(Collectable("ability" + monsterNames[i], prefabs, abilities[i]));
             GameObject m = Obj("monster" + monsterNames[i], prefabs, typeof(Monster));
-            Obj("model", m.transform, typeof(Animator));
+            GameObject model = Obj("model", m.transform, typeof(Animator));
             Monster monster = m.GetComponent<Monster>();
+            SetField(monster, "hitEffect", Effect("hitEffect" + monsterNames[i], prefabs));
+            SetField(monster, "puffEffect", Effect("puffEffect" + monsterNames[i], prefabs));
+            SetField(monster, "rootTrans", model.transform);
             monster.mType = (Monster.Id)i;
             monster.monsterOrder = i;
             monster.defeatedBy = abilities[i];
@@ -356,8 +359,8 @@ public static class GameScene
             Img("imgEarned", ui.beltButtons[i].transform);
         }
         ui.txtBeltScreenChallengeName = Txt("txtBeltScreenChallengeName", belt);
-        ui.txtBeltScreenChallengeProgress = Txt("txtBeltScreenChallengeProgress", belt);
         ui.beltProgressSlider = Sli("beltProgressSlider", belt, 0f, 1f, false);
+        ui.txtBeltScreenChallengeProgress = Txt("txtBeltScreenChallengeProgress", ui.beltProgressSlider.transform);
         ui.blackBeltObject = Inactive(Txt("blackBeltObject", belt, "You are a master of the black belt.").gameObject);
         ui.largeAnimalIcons = new LargeIcon[4];
         for (int i = 0; i < 4; i++)

@@ -50,6 +50,7 @@ public static class Host
         Time.Reset();
         Input.Reset();
         Advertisement.Reset();
+        PlayerPrefs.Reset();
         Quit = false;
         clipStarted.Clear();
         nextFootStep = 0f;
@@ -70,14 +71,8 @@ public static class Host
     static void BuildSplash()
     {
         GameObject splash = new GameObject("splash", typeof(LoadSceneAfter), typeof(ExitOnEscape));
-        SetField(splash.GetComponent<LoadSceneAfter>(), "sceneNameToLoad", "Game");
-        SetField(splash.GetComponent<LoadSceneAfter>(), "timeToWaitBeforeLoad", 3f);
-    }
-
-    /// <summary>Sets a private serialised field, as the inspector does.</summary>
-    static void SetField(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        SceneKit.SetField(splash.GetComponent<LoadSceneAfter>(), "sceneNameToLoad", "Game");
+        SceneKit.SetField(splash.GetComponent<LoadSceneAfter>(), "timeToWaitBeforeLoad", 3f);
     }
 
     public static void Frame()

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -76,5 +77,11 @@ public static class SceneKit
         s.maxValue = max;
         s.wholeNumbers = whole;
         return s;
+    }
+
+    /// <summary>Sets a private serialised field, as the inspector does.</summary>
+    public static void SetField(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 }

@@ -20,6 +20,7 @@ public class MenuTests : GameTest
         Assert.Contains("txtBeltScreenChallengeName: GREEN BELT CHALLENGE", screen);
         Assert.Contains("txtCowDefeated: 0/5", screen);
         Assert.DoesNotContain("beltProgressSlider", screen);
+        Assert.DoesNotContain("txtBeltScreenChallengeProgress", screen);
         Assert.Contains("[btnBeltWHITE]\n", screen);
 
         screen = Do("click btnBeltBLACK", "screen");
@@ -62,8 +63,11 @@ public class MenuTests : GameTest
     [Fact]
     public void TheHighScoresScreenShowsTenRanks()
     {
-        string screen = Do("click btnHighscores", "screen");
-        Assert.Contains("txtHighScoreOneToFive: 1. ----- / 2. ----- / 3. ----- / 4. ----- / 5. -----", screen);
+        StartClassic();
+        LoseAllLives();
+        string score = Logic.gameUI.txtScore.text;
+        string screen = Do("click btnDeclineLife", "p", "click btnExitToMenu", "click btnHighscores", "screen");
+        Assert.Contains("txtHighScoreOneToFive: 1. " + score + " / 2. ----- / 3. ----- / 4. ----- / 5. -----", screen);
         Assert.Contains("txtHighScoreSixToTen: ----- .6 / ----- .7 / ----- .8 / ----- .9 / ----- .10", screen);
     }
 

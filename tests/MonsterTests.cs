@@ -38,12 +38,15 @@ public class MonsterTests : GameTest
         WaitUntil(() => MonsterAhead() != null && MonsterAhead().transform.position.x - Logic.player.transform.position.x < 2.5f);
         Do("q");
         WaitUntil(() => Logic.MonstersDefeated[(int)Monster.Id.Rabbit] == 1, 5f);
+        Assert.Equal("Punch", Logic.audioMng.soundSource.clip.name);
 
         // The next one is left alone: it attacks when near and knocks the sheep out.
         WaitUntil(() => MonsterAhead() != null);
         Monster second = MonsterAhead();
         WaitUntil(() => second.GetComponentInChildren<Animator>().GetBool("Attack"));
         WaitUntil(() => Logic.player.PlayerState == Player.State.KnockedOut, 5f);
+        // The punch shows its hit effect; its sound gives way to PlayerDead in the same frame.
+        Assert.NotNull(Host.Find("hitEffectRabbit(Clone)"));
         WaitUntil(() => Logic.Lives == 2, 10f);
 
         // The third one is attacked with key 1 while it is still ahead.

@@ -195,6 +195,12 @@ namespace UnityEngine
         {
             File.WriteAllLines(FilePath, Values.Select(p => p.Key + "=" + p.Value));
         }
+
+        /// <summary>Drops what is held in memory, as a new process starts: the next read loads the file.</summary>
+        public static void Reset()
+        {
+            values = null;
+        }
     }
 
     public static class Debug
