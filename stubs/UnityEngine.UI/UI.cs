@@ -1,5 +1,5 @@
 // Stand-in for Unity UI (UnityEngine.UI): Graphic, Image, Text, Selectable, Button, Slider (value clamped,
-// setting it fires onValueChanged), Toggle, ScrollRect and LayoutElement. Nothing is drawn; the host clicks.
+// setting it fires onValueChanged), Toggle (its state), ScrollRect and LayoutElement. Nothing is drawn; the host clicks.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -59,20 +59,7 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
-        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
-        bool _isOn;
-
-        public bool isOn
-        {
-            get { return _isOn; }
-            set
-            {
-                if (_isOn == value)
-                    return;
-                _isOn = value;
-                onValueChanged.Invoke(value);
-            }
-        }
+        public bool isOn;
     }
 
     public class ScrollRect : Behaviour

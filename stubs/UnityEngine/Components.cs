@@ -1,7 +1,7 @@
 // Stand-in for Unity's built-in components: Camera (perspective ScreenPointToRay), Collider and BoxCollider
 // (ray hits on the box), Renderer (bounds of a unit mesh scaled by the transform), Material, Sprite,
-// Animator (parameters kept and readable), AudioSource and AudioClip (play state only, no sound), Canvas and
-// CanvasGroup. Nothing is drawn or heard.
+// Animator (parameters kept and readable), AudioSource and AudioClip (play state only, no sound), Canvas,
+// CanvasGroup, and Social (the leaderboard service, never signed in). Nothing is drawn or heard.
 using System;
 using System.Collections.Generic;
 
@@ -45,14 +45,13 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
 
         public override bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit();
             Vector3 half = Vector3.Scale(size, transform.lossyScale) * 0.5f;
-            Vector3 c = transform.position + Vector3.Scale(center, transform.lossyScale);
+            Vector3 c = transform.position;
             float[] o = { ray.origin.x, ray.origin.y, ray.origin.z };
             float[] d = { ray.direction.x, ray.direction.y, ray.direction.z };
             float[] min = { c.x - Math.Abs(half.x), c.y - Math.Abs(half.y), c.z - Math.Abs(half.z) };
@@ -72,7 +71,6 @@ namespace UnityEngine
                 if (tMin > tMax)
                     return false;
             }
-            hitInfo.distance = tMin;
             hitInfo.point = ray.GetPoint(tMin);
             return true;
         }
@@ -126,7 +124,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool b && b; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float f ? f : 0f; }
 
         /// <summary>A trigger stays set (GetBool reads true) until a clip would consume it.</summary>
         public void SetTrigger(string name) { parameters[name] = true; }

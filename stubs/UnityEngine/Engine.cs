@@ -60,13 +60,7 @@ namespace UnityEngine
             {
                 loading--;
             }
-            foreach (GameObject g in Objects.ToArray())
-            {
-                if (!g.activeInHierarchy)
-                    continue;
-                foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToArray())
-                    Wake(mb);
-            }
+            WakeActive(Objects.ToArray());
         }
 
         internal static void RequestScene(string sceneName)
@@ -168,21 +162,35 @@ namespace UnityEngine
                 Call(mb, "OnEnable");
         }
 
-        static IEnumerable<GameObject> Subtree(GameObject g, bool root)
+        /// <summary>Wakes the behaviours of the new objects that are active in the hierarchy.</summary>
+        static void WakeActive(IEnumerable<GameObject> objects)
         {
-            if (!root && !g.activeSelf)
-                yield break;
+            foreach (GameObject g in objects)
+            {
+                if (!g.activeInHierarchy)
+                    continue;
+                foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToArray())
+                    Wake(mb);
+            }
+        }
+
+        /// <summary>The object and its descendants; inactive ones and theirs only when withInactive.</summary>
+        static IEnumerable<GameObject> Subtree(GameObject g, bool withInactive)
+        {
             yield return g;
             foreach (Transform child in g.transform.children.ToArray())
-                foreach (GameObject d in Subtree(child.gameObject, false))
-                    yield return d;
+            {
+                if (withInactive || child.gameObject.activeSelf)
+                    foreach (GameObject d in Subtree(child.gameObject, withInactive))
+                        yield return d;
+            }
         }
 
         internal static void ActivationChanged(GameObject g, bool nowActive)
         {
             if (loading > 0)
                 return;
-            foreach (GameObject d in Subtree(g, true).ToArray())
+            foreach (GameObject d in Subtree(g, false).ToArray())
             {
                 // An animator that is switched off forgets its parameters, as Unity's does.
                 foreach (Animator a in d.components.OfType<Animator>())
@@ -220,7 +228,7 @@ namespace UnityEngine
             if (obj is GameObject g)
             {
                 bool active = g.activeInHierarchy;
-                foreach (GameObject d in new[] { g }.Concat(AllDescendants(g)).ToArray())
+                foreach (GameObject d in Subtree(g, true).ToArray())
                 {
                     foreach (Component c in d.components.ToArray())
                         DestroyComponent(c, active && d.activeInHierarchy);
@@ -233,16 +241,6 @@ namespace UnityEngine
             {
                 DestroyComponent(c, c.gameObject.activeInHierarchy);
                 c.gameObject.components.Remove(c);
-            }
-        }
-
-        static IEnumerable<GameObject> AllDescendants(GameObject g)
-        {
-            foreach (Transform child in g.transform.children.ToArray())
-            {
-                yield return child.gameObject;
-                foreach (GameObject d in AllDescendants(child.gameObject))
-                    yield return d;
             }
         }
 
@@ -307,13 +305,7 @@ namespace UnityEngine
             {
                 loading--;
             }
-            foreach (GameObject d in created)
-            {
-                if (!d.activeInHierarchy)
-                    continue;
-                foreach (MonoBehaviour mb in d.components.OfType<MonoBehaviour>().ToArray())
-                    Wake(mb);
-            }
+            WakeActive(created);
             return (T)map[original];
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Events (UnityEvent, UnityEvent<T>, UnityAction), UnityEngine.EventSystems (the
-// pointer handler interfaces and PointerEventData) and UnityEngine.SceneManagement (LoadScene).
+// pointer handler interfaces and PointerEventData) and UnityEngine.SceneManagement (the namespace only).
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -40,7 +40,6 @@ namespace UnityEngine.EventSystems
 {
     public class PointerEventData
     {
-        public Vector2 position;
         public Vector2 delta;
     }
 
@@ -57,12 +56,8 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.SceneManagement
 {
+    // Named by a using in GameLogic; nothing in it is called.
     public static class SceneManager
     {
-        /// <summary>Loads the scene registered with Engine.RegisterScene at the end of the frame.</summary>
-        public static void LoadScene(string sceneName)
-        {
-            Engine.RequestScene(sceneName);
-        }
     }
 }

@@ -36,7 +36,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Space, Return, KeypadEnter, Escape, LeftArrow, RightArrow,
+        Space, KeypadEnter, Escape,
         Alpha1, Alpha2, Alpha3, Alpha4, P, Q, R
     }
 
@@ -109,7 +109,7 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor, WindowsEditor, LinuxEditor, OSXPlayer, WindowsPlayer, LinuxPlayer, Android, IPhonePlayer, WP8Player
+        OSXEditor, WindowsEditor, LinuxPlayer, Android, IPhonePlayer, WP8Player
     }
 
     public static class Application
