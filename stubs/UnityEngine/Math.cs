@@ -81,13 +81,8 @@ namespace UnityEngine
 
         public static Quaternion Euler(Vector3 e)
         {
-            return Euler(e.x, e.y, e.z);
-        }
-
-        public static Quaternion Euler(float x, float y, float z)
-        {
             // Unity's order: z, then x, then y.
-            return AngleAxis(y, 0, 1, 0) * AngleAxis(x, 1, 0, 0) * AngleAxis(z, 0, 0, 1);
+            return AngleAxis(e.y, 0, 1, 0) * AngleAxis(e.x, 1, 0, 0) * AngleAxis(e.z, 0, 0, 1);
         }
 
         static Quaternion AngleAxis(float degrees, float ax, float ay, float az)
