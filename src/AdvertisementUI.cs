@@ -64,7 +64,8 @@ public class AdvertisementUI : MonoBehaviour
 
         so.resultCallback = result =>
         {
-            GameLogic.Instance.gameUI.OnAdvertisementWatched();
+            if (result == ShowResult.Finished)
+                GameLogic.Instance.gameUI.OnAdvertisementWatched();
 
             GameLogic.Instance.gameUI.ShowNextGameOverScreen();
         };
@@ -85,7 +86,8 @@ public class AdvertisementUI : MonoBehaviour
 
             so.resultCallback = result =>
             {
-                GameLogic.Instance.store.AddOmamori(1);
+                if (result == ShowResult.Finished)
+                    GameLogic.Instance.store.AddOmamori(1);
             };
             Advertisement.Show(null, so);
         }

@@ -402,7 +402,7 @@ public class Column : MonoBehaviour
 		int lane = GameLogic.Instance.CoinStreamLane;
 		Platform platform = allPlatformChildren[lane];
 
-		if (platform.gameObject.activeSelf)
+		if (!platform.gameObject.activeSelf)
 		{
 			platform.gameObject.SetActive(true);
 			platforms.Add(platform);

@@ -773,13 +773,13 @@ public class GameLogic : MonoBehaviour
             return;
         }
         // One spawn time per equal window, centred in it with ±3 s jitter. With 35 s and 2 spawns:
-        // about 8.75 and 26.25. The times are compared against gameTimer, which counts down in
-        // classic levels.
+        // about 8.75 and 26.25 s into the level. They are kept as gameTimer values (26.25 and
+        // 8.75), since gameTimer counts down in classic levels.
         float timeWindow = levelTime / scrollSpawnsPerLevel;
         for (int i = 1; i <= scrollSpawnsPerLevel; i++)
         {
             float randTime = (i - 1) * timeWindow + 0.5f * timeWindow + UnityEngine.Random.Range(-3f, 3f);
-            scrollSpawnTimes.Add(randTime);
+            scrollSpawnTimes.Add(levelTime - randTime);
         }
     }
 
@@ -1125,10 +1125,10 @@ public class GameLogic : MonoBehaviour
         ResetPlayerAnimator();
         TimerAnimator.SetBool("Blink", false);
 
+        currentLevel++;
+
         ResetTimer(TimerType.Any);
         UpdateTimer();
-
-        currentLevel++;
 
         // SetStartSpeedFactor already applied step^(startSpeedLevel-1), so levels at or below the
         // start level do not speed up again.

@@ -505,7 +505,7 @@ public class GameUI : MonoBehaviour {
 			// end state is applied directly: the life is granted, the level text is set, or the
 			// ability is enabled. Skipping is ignored while the detail panel is open.
 			if(!reading) {
-				if(Input.GetMouseButtonDown(0) || Input.GetKeyDown(KeyCode.KeypadEnter) || Input.GetKeyDown(KeyCode.Space)) {
+				if(Input.GetMouseButtonDown(0) || Input.GetKeyDown(KeyCode.KeypadEnter) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space)) {
 					// direct landing
 					if(previousTransitionState == (int)TransitionScreen.BonusLife) {
 						// The heart used is the one at index Lives, read before GainLife, so it is
@@ -663,6 +663,7 @@ public class GameUI : MonoBehaviour {
 		
 		completedLevelTextStartPos = txtNextLevelBubble.transform.position;
 		lifeImageStartPos = lifeImage.transform.position;
+		skillImageStartPos = skillImage.transform.position;
 
 		bubble.SetStartPos();
 		

@@ -170,7 +170,6 @@ public class Monster : MonoBehaviour
 
 					GameLogic.Instance.player.TriggeredOnce = true;
 							defeated = true;
-					CreatePunchEffect();
 
 				}
 			}
@@ -183,7 +182,6 @@ public class Monster : MonoBehaviour
 				GameLogic.Instance.player.TriggeredOnce = true;
 				defeated = true;
 				hasBeenLongJumpDefeated = true;
-				CreatePunchEffect();
 			}
 		}
 

@@ -686,9 +686,8 @@ public class Player : MonoBehaviour
 							{
 								currentItem.Interact();
 							} else {
-								// Returns instead of continuing, so platforms after this one and
-								// the monster checks are skipped this frame.
-								return;
+								// Not collected this frame: the other platforms and the monster checks still run.
+								continue;
 							}
 
 							// The trap only burns the player while walking; in any other state the
@@ -703,7 +702,7 @@ public class Player : MonoBehaviour
 							{
 								currentItem.Interact();
 							} else {
-								return;
+								continue;
 							}
 							currentPlatform.DestroyItems();
 						}
@@ -984,7 +983,7 @@ public class Player : MonoBehaviour
 			// closestDistance is overwritten per monster, so after the loop it holds the distance
 			// of the chosen one, or of the last one checked when none matched.
 			closestDistance = monster.transform.position.x - this.transform.position.x;
-			if(closestDistance < abilityRange)
+			if(closestDistance > 0 && closestDistance < abilityRange)
 			{
 				
 				if(Mathf.Abs(monster.transform.position.y - this.transform.position.y) < 0.1) {

@@ -76,6 +76,7 @@ public class SkinPackUI : MonoBehaviour, IPointerClickHandler {
 
     private void Select()
     {
+        selected = true;
         txtUnlock.gameObject.SetActive(!true);
         txtUnlocked.gameObject.SetActive(false);
         txtPrice.gameObject.SetActive(false);

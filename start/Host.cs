@@ -40,7 +40,7 @@ public static class Host
     static readonly Dictionary<string, KeyCode> keys = new Dictionary<string, KeyCode>
     {
         { "space", KeyCode.Space }, { "q", KeyCode.Q }, { "p", KeyCode.P }, { "r", KeyCode.R },
-        { "escape", KeyCode.Escape }, { "enter", KeyCode.KeypadEnter },
+        { "escape", KeyCode.Escape }, { "enter", KeyCode.Return },
         { "1", KeyCode.Alpha1 }, { "2", KeyCode.Alpha2 }, { "3", KeyCode.Alpha3 }, { "4", KeyCode.Alpha4 }
     };
 

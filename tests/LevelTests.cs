@@ -8,6 +8,8 @@ public class LevelTests : GameTest
     public void LevelUpShowsTheEndLevelScreensSkippableAndABonusLifeEveryThirdLevel()
     {
         FlatLevel();
+        // No scrolls before level 5, so no skill screen comes between these.
+        Logic.scrollStartSpawnLevel = 5;
         Logic.startLevelTime = 3f;
         StartClassic();
         WaitUntil(() => Logic.CurrentLevel == 2);

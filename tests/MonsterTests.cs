@@ -7,7 +7,8 @@ public class MonsterTests : GameTest
 {
     static Monster MonsterAhead()
     {
-        return Object.FindObjectsOfType<Monster>().FirstOrDefault(m => m.GetComponentInParent<Platform>() != null && !m.Defeated);
+        return Object.FindObjectsOfType<Monster>().FirstOrDefault(m => m.GetComponentInParent<Platform>() != null && !m.Defeated
+            && m.transform.position.x > Logic.player.transform.position.x);
     }
 
     /// <summary>A scroll in level 1, the rabbit skill from level 2, the sheep on the lane where things spawn.</summary>
@@ -56,6 +57,24 @@ public class MonsterTests : GameTest
         Assert.True(MonsterAhead() == null);
         WaitUntil(() => Logic.MonstersDefeated[(int)Monster.Id.Rabbit] == 2, 30f);
         Assert.Equal(2, Logic.Lives);
+    }
+
+    [Fact]
+    public void AnAttackAimsAtTheMonsterAheadAndNotAtOneJumpedOver()
+    {
+        Logic.regularFreq = new int[] { 2, 0 };
+        RabbitUnlocked();
+        WaitUntil(() => MonsterAhead() != null && MonsterAhead().transform.position.x - Logic.player.transform.position.x < 2.5f);
+        Monster jumpedOver = MonsterAhead();
+        Do("space");
+        WaitUntil(() => Logic.player.PlayerState == Player.State.Walking);
+        Assert.True(jumpedOver.transform.position.x < Logic.player.transform.position.x && !jumpedOver.Defeated);
+
+        WaitUntil(() => MonsterAhead() != null && MonsterAhead().transform.position.x - Logic.player.transform.position.x < 5f);
+        Monster next = MonsterAhead();
+        Assert.Equal(jumpedOver.transform.position.y, next.transform.position.y);
+        Do("1");
+        Assert.True(next.Defeated);
     }
 
     [Fact]

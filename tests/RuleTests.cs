@@ -141,6 +141,20 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void TwoScrollsInALevelSpawnOneInEachHalfOfIt()
+    {
+        FlatLevel();
+        Logic.startLevelTime = 3f;
+        StartClassic();
+        Logic.startLevelTime = 40f;
+        WaitUntil(() => Logic.CurrentLevel == 2 && Logic.GetGameState == GameLogic.GameState.Play);
+        Assert.Equal(0, Logic.SkillsUnlocked);
+        System.Func<int> scrolls = () => Object.FindObjectsOfType<Collectables>().Count(c => c.abilityID == Collectables.Id.Scroll);
+        int before = scrolls();
+        WaitUntil(() => scrolls() > before, Logic.levelTime / 2);
+    }
+
+    [Fact]
     public void MonstersSpawnOnTheNextColumnOfTheirFrequencyAfterDistinctAbilityColumns()
     {
         for (int seed = 0; seed < 20; seed++)
@@ -174,6 +188,16 @@ public class RuleTests : GameTest
         RestartProgram();
         Assert.Equal(1, Logic.profile.BeltIdx);
         Assert.Contains("txtBeltScreenChallengeName: YELLOW BELT CHALLENGE", Do("click btnBelts", "screen"));
+    }
+
+    [Fact]
+    public void AnAdThatFailsToShowGivesNoReward()
+    {
+        StartClassic();
+        UnityEngine.Advertisements.Advertisement.Reset();
+        Logic.GameOver();
+        Assert.DoesNotContain("txtOmamoriEarned", GameOverScreens());
+        Assert.Equal(0, Logic.store.Omamori);
     }
 
     [Fact]

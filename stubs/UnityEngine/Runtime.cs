@@ -36,7 +36,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        Space, KeypadEnter, Escape,
+        Space, KeypadEnter, Return, Escape,
         Alpha1, Alpha2, Alpha3, Alpha4, P, Q, R
     }
 
