@@ -141,13 +141,14 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void TwoScrollsInALevelSpawnOneInEachHalfOfIt()
+    public void TheFirstOfTwoScrollsInALevelSpawnsInItsFirstHalf()
     {
         FlatLevel();
         Logic.startLevelTime = 3f;
         StartClassic();
         Logic.startLevelTime = 40f;
         WaitUntil(() => Logic.CurrentLevel == 2 && Logic.GetGameState == GameLogic.GameState.Play);
+        // No skill was requested in level 1, so level 2 holds two scrolls.
         Assert.Equal(0, Logic.SkillsUnlocked);
         System.Func<int> scrolls = () => Object.FindObjectsOfType<Collectables>().Count(c => c.abilityID == Collectables.Id.Scroll);
         int before = scrolls();
