@@ -10,11 +10,11 @@ public class AdvertisementUI : MonoBehaviour
     public int adRemovePrice = 50;
     private bool adsRemoved = false;
 
-    private static string advertismentAppID = "YOUR_GAME_ID";
+    private static string advertisementAppID = "YOUR_GAME_ID";
     
     public static void InitAdvertisements()
     {
-        Advertisement.Initialize(advertismentAppID);
+        Advertisement.Initialize(advertisementAppID);
     }
 
     public bool AdsRemoved

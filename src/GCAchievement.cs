@@ -7,10 +7,10 @@ public class GCAchievement
 	public string ID;
 	public float fValue;
 	
-	public GCAchievement(string n, float v)
+	public GCAchievement(string id, float value)
 	{
-		ID = n;
-		fValue = v;
+		ID = id;
+		fValue = value;
 	}
 
 }

@@ -513,19 +513,19 @@ public class GameLogic : MonoBehaviour
 
         // Reorders abilityPrefabs so that index i holds the ability whose abilityID equals
         // monsterPrefabs[i].defeatedBy. Slots with no match stay null.
-        GameObject[] temparray = new GameObject[abilityPrefabs.Count];
+        GameObject[] orderedAbilityPrefabs = new GameObject[abilityPrefabs.Count];
         for (int i = 0; i < monsterPrefabs.Count; i++)
         {
             for (int j = 0; j < monsterPrefabs.Count; j++)
             {
                 if (monsterPrefabs[i].GetComponent<Monster>().defeatedBy == abilityPrefabs[j].GetComponent<Collectables>().abilityID)
                 {
-                    temparray[i] = abilityPrefabs[j];
+                    orderedAbilityPrefabs[i] = abilityPrefabs[j];
                 }
             }
         }
         abilityPrefabs.Clear();
-        abilityPrefabs.AddRange(temparray);
+        abilityPrefabs.AddRange(orderedAbilityPrefabs);
 
         //speed stuff
         maxSpeedFactor = Mathf.Pow(speedFactorLevelStep, maxLevel - 1);
@@ -1312,10 +1312,10 @@ public class GameLogic : MonoBehaviour
         int rgameTimer = GetRoundTime(gameTimer);
 
         // 125 s displays as 02:05.
-        int rounded = rgameTimer % 60;
+        int seconds = rgameTimer % 60;
         int min = rgameTimer / 60;
 
-        gameUI.txtTimer.text = String.Format("{0:00}:{1:00}", min, rounded);
+        gameUI.txtTimer.text = String.Format("{0:00}:{1:00}", min, seconds);
     }
     void CountUp()
     {
@@ -1440,17 +1440,17 @@ public class GameLogic : MonoBehaviour
             achiMng.UpdateAchievement(Achievement.Id.ReachMaxLvl, CurrentLevel);
         }
         // Endless runs report 0 unlocked skills to the profile stats.
-        int skilsUnlocked = 0;
+        int infoScreensSeen = 0;
         if (!isEndless)
         {
-            skilsUnlocked = skillsUnlocked;
+            infoScreensSeen = skillsUnlocked;
         }
         // Queued score is added before the stats and the high-score check read it.
         gameUI.AddAllScoreFromQueue();
         // Reads index 9, so Highscores needs at least 10 entries. It is read before the stats put the
         // score into the table.
         bool isNewHighscore = score > Instance.profile.Highscores[9];
-        Instance.profile.UpdateProfileStats(monstersDefeated, score, skilsUnlocked);
+        Instance.profile.UpdateProfileStats(monstersDefeated, score, infoScreensSeen);
 
         if (isNewHighscore)
         {

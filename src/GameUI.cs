@@ -1004,7 +1004,7 @@ public class GameUI : MonoBehaviour {
 						if(belts[beltID].beltChallenge.monsterIds[j] == largeAnimalIcons[i].iconId) {
 							// Defeat counts are indexed by challenge slot j, not by monster id.
 							// They line up with monsterIds order.
-							current = GameLogic.Instance.profile.MonstersDeafeated[j];
+							current = GameLogic.Instance.profile.MonstersDefeated[j];
 							total = belts[beltID].beltChallenge.totalToDefeat[j];
 							break;
 						}
@@ -1054,7 +1054,7 @@ public class GameUI : MonoBehaviour {
 		// Progress always uses the player's current belt, whatever belt is open on screen.
 		for(int i = 0; i < belts[GameLogic.Instance.profile.BeltIdx].beltChallenge.totalToDefeat.Length; i++) {
 			int challengeTotal = belts[GameLogic.Instance.profile.BeltIdx].beltChallenge.totalToDefeat[i];
-			current += Mathf.Clamp(GameLogic.Instance.profile.MonstersDeafeated[i], 0, challengeTotal);
+			current += Mathf.Clamp(GameLogic.Instance.profile.MonstersDefeated[i], 0, challengeTotal);
 			total += challengeTotal;
 		}
 
@@ -1062,9 +1062,9 @@ public class GameUI : MonoBehaviour {
 		string percentageString = string.Format("{0}%", Mathf.Clamp(Mathf.RoundToInt(100f * current / total), 0, 100));
 		txtBeltScreenChallengeProgress.text = txtBeltChallengeProgressValue.text = percentageString;
 
-		float dist = (float)current / (float)total;
-		beltProgressSlider.value = dist;
-		sliBeltChallengeProgress.value = dist;
+		float progress = (float)current / total;
+		beltProgressSlider.value = progress;
+		sliBeltChallengeProgress.value = progress;
 	}
 	#endregion // OpenBeltScreen
 
@@ -1408,31 +1408,31 @@ public class GameUI : MonoBehaviour {
 
 	private void SetAchievementObject(GameObject achiObject, int index, bool special) {
 		if (special) {
-			AchievementWithSliderUI swsui = achiObject.GetComponent<AchievementWithSliderUI> ();
+			AchievementWithSliderUI sliderUI = achiObject.GetComponent<AchievementWithSliderUI> ();
 						
-			swsui.txtName.text = GameLogic.Instance.achiMng.Achievements [index].achievementName;
-			swsui.txtDescription.text = GameLogic.Instance.achiMng.Achievements [index].achievementDescription;
-			swsui.sliProgress.value = GameLogic.Instance.achiMng.Achievements [10].Count;
-			swsui.txtProgress.text = string.Format ("{0} / {1}", GameLogic.Instance.achiMng.Achievements [10].Count, GameLogic.Instance.achiMng.Achievements [10].TargetValue); 
+			sliderUI.txtName.text = GameLogic.Instance.achiMng.Achievements [index].achievementName;
+			sliderUI.txtDescription.text = GameLogic.Instance.achiMng.Achievements [index].achievementDescription;
+			sliderUI.sliProgress.value = GameLogic.Instance.achiMng.Achievements [10].Count;
+			sliderUI.txtProgress.text = string.Format ("{0} / {1}", GameLogic.Instance.achiMng.Achievements [10].Count, GameLogic.Instance.achiMng.Achievements [10].TargetValue); 
 
 			if (GameLogic.Instance.achiMng.Achievements [index].Confirmed) {
-				swsui.imgIcon.sprite = GameLogic.Instance.achiMng.Achievements [index].icon;
+				sliderUI.imgIcon.sprite = GameLogic.Instance.achiMng.Achievements [index].icon;
 			} else {
-				swsui.imgIcon.sprite = GameLogic.Instance.achiMng.Achievements [index].fadedIcon;
+				sliderUI.imgIcon.sprite = GameLogic.Instance.achiMng.Achievements [index].fadedIcon;
 			}
 		} else {
-			AchievementWithButtonUI bui = achiObject.GetComponent<AchievementWithButtonUI> ();		
+			AchievementWithButtonUI buttonUI = achiObject.GetComponent<AchievementWithButtonUI> ();		
 			
-			bui.txtName.text = GameLogic.Instance.achiMng.Achievements [index].achievementName;
-			bui.txtDescription.text = GameLogic.Instance.achiMng.Achievements [index].achievementDescription;
+			buttonUI.txtName.text = GameLogic.Instance.achiMng.Achievements [index].achievementName;
+			buttonUI.txtDescription.text = GameLogic.Instance.achiMng.Achievements [index].achievementDescription;
 
 			if (GameLogic.Instance.achiMng.Achievements [index].Confirmed) {
-				bui.imgIcon.sprite = GameLogic.Instance.achiMng.Achievements [index].icon;
-				bui.btnStatus.interactable = true;
+				buttonUI.imgIcon.sprite = GameLogic.Instance.achiMng.Achievements [index].icon;
+				buttonUI.btnStatus.interactable = true;
 
 			} else {
-				bui.imgIcon.sprite = GameLogic.Instance.achiMng.Achievements [index].fadedIcon;
-				bui.btnStatus.interactable = false;
+				buttonUI.imgIcon.sprite = GameLogic.Instance.achiMng.Achievements [index].fadedIcon;
+				buttonUI.btnStatus.interactable = false;
 
 			}
 		}

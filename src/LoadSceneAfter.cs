@@ -17,11 +17,11 @@ public class LoadSceneAfter : MonoBehaviour {
 		StartCoroutine(LoadScene(timeToWaitBeforeLoad, sceneNameToLoad));
 	}
 
-	IEnumerator LoadScene(float t, string s)
+	IEnumerator LoadScene(float delay, string sceneName)
 	{
 		// Scaled time, so the wait stretches while Time.timeScale is lowered and never ends at
 		// zero.
-		yield return new WaitForSeconds(t);
-		Application.LoadLevel(s);
+		yield return new WaitForSeconds(delay);
+		Application.LoadLevel(sceneName);
 	}
 }

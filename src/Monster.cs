@@ -59,7 +59,7 @@ public class Monster : MonoBehaviour
 		}
 	}
 
-	public bool JumpOff
+	public bool KnockedOut
 	{
 		get
 		{

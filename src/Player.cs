@@ -715,9 +715,9 @@ public class Player : MonoBehaviour
 		{
 			for(int i = 0; i < activeMonsterList.Count; i++)
 			{
-				Monster currentMonsta = activeMonsterList[i];
+				Monster currentMonster = activeMonsterList[i];
 				float deathRange = this.deathRange;
-				switch(currentMonsta.mType)
+				switch(currentMonster.mType)
 				{
 				case Monster.Id.Rabbit:
 					deathRange = animationRangeRabbit;
@@ -732,20 +732,20 @@ public class Player : MonoBehaviour
 					deathRange = animationRangeCow;
 					break;
 				}
-				if(CheckMonsterPass(currentMonsta.transform.position, deathRange) && !currentMonsta.JumpOff)
+				if(CheckMonsterPass(currentMonster.transform.position, deathRange) && !currentMonster.KnockedOut)
 				{
 					// Inside the species range, the monster only interacts when already defeated
 					// or when the player is within the default deathRange.
-					if(currentMonsta.Defeated || CheckMonsterPass(currentMonsta.transform.position, this.deathRange)) {
-						currentMonsta.Interact();
+					if(currentMonster.Defeated || CheckMonsterPass(currentMonster.transform.position, this.deathRange)) {
+						currentMonster.Interact();
 					}
-				} else if(CheckMonsterPass(currentMonsta.transform.position, animationRange) && !triggeredOnce) {
-					if(currentMonsta.Defeated) {
-						PlayAnimation(currentMonsta.defeatedBy);
+				} else if(CheckMonsterPass(currentMonster.transform.position, animationRange) && !triggeredOnce) {
+					if(currentMonster.Defeated) {
+						PlayAnimation(currentMonster.defeatedBy);
 						triggeredOnce = true;
 						continue;
 					} 
-					currentMonsta.Attack();
+					currentMonster.Attack();
 				}
 			}
 		}
@@ -938,14 +938,14 @@ public class Player : MonoBehaviour
 		}
 	}
 
-	public void AddMonsterToActive(Monster mandy)
+	public void AddMonsterToActive(Monster monster)
 	{
-		activeMonsterList.Add(mandy);
+		activeMonsterList.Add(monster);
 	}
 
-	public void RemoveMonsterFromActive(Monster mandy)
+	public void RemoveMonsterFromActive(Monster monster)
 	{
-		activeMonsterList.Remove(mandy);
+		activeMonsterList.Remove(monster);
 	}
 
 	public void PlayAnimation(Collectables.Id ability)

@@ -26,7 +26,7 @@ public class Profile : MonoBehaviour
 
     private int startSpeed = 6;
 
-    private int[] _monstersDeafeated = new int[4];
+    private int[] _monstersDefeated = new int[4];
 
     private int[] _highscores = new int[10];
 
@@ -48,9 +48,9 @@ public class Profile : MonoBehaviour
         set { monstersShown = value; }
     }
 
-    public int[] MonstersDeafeated
+    public int[] MonstersDefeated
     {
-        get { return _monstersDeafeated; }
+        get { return _monstersDefeated; }
     }
 
     public int[] Highscores
@@ -126,7 +126,7 @@ public class Profile : MonoBehaviour
         {
             if (mStats[i] != 0)
             {
-                _monstersDeafeated[i] += mStats[i];
+                _monstersDefeated[i] += mStats[i];
             }
         }
 
@@ -144,9 +144,9 @@ public class Profile : MonoBehaviour
             beltIdx < 6)
         {
             beltIdx++;
-            for (int i = 0; i < _monstersDeafeated.Length; i++)
+            for (int i = 0; i < _monstersDefeated.Length; i++)
             {
-                _monstersDeafeated[i] = 0;
+                _monstersDefeated[i] = 0;
             }
         }
 
@@ -267,7 +267,7 @@ public class Profile : MonoBehaviour
         {
             int monster = br.ReadInt32();
             int amount = br.ReadInt32();
-            _monstersDeafeated[monster] = amount;
+            _monstersDefeated[monster] = amount;
             Debug.Log((Monster.Id)monster + ": " + amount);
         }
 
@@ -354,11 +354,11 @@ public class Profile : MonoBehaviour
         bw.Write(startSpeed);
         bw.Write(monstersShown);
 
-        bw.Write(_monstersDeafeated.Length);
-        for (int i = 0; i < _monstersDeafeated.Length; i++)
+        bw.Write(_monstersDefeated.Length);
+        for (int i = 0; i < _monstersDefeated.Length; i++)
         {
             bw.Write(i);
-            bw.Write(_monstersDeafeated[i]);
+            bw.Write(_monstersDefeated[i]);
         }
 
         bw.Write(_highscores.Length);

@@ -184,7 +184,7 @@ public class RuleTests : GameTest
         Logic.GameOver();
         Assert.Contains("txtBeltEarned: YOU HAVE EARNED THE / YELLOW BELT", GameOverScreens());
         Assert.Equal(1, Logic.profile.BeltIdx);
-        Assert.Equal(new[] { 0, 0, 0, 0 }, Logic.profile.MonstersDeafeated);
+        Assert.Equal(new[] { 0, 0, 0, 0 }, Logic.profile.MonstersDefeated);
 
         RestartProgram();
         Assert.Equal(1, Logic.profile.BeltIdx);
