@@ -241,7 +241,7 @@ public class Column : MonoBehaviour
 	{
 		// SetParent with worldPositionStays false keeps this position as the local offset on the
 		// platform.
-		GameObject collectable = Instantiate(collectablePrefab, Vector3.up * collectableSpawnHeight, Quaternion.identity) as GameObject;
+		GameObject collectable = Instantiate(collectablePrefab, Vector3.up * collectableSpawnHeight, Quaternion.identity);
 		collectable.transform.SetParent(platform.transform, false);
 		platform.Item = collectable.GetComponent<Collectables>();
 	}
@@ -250,7 +250,7 @@ public class Column : MonoBehaviour
 	{
 		// Maps relativeX 0..1 to −0.35..+0.35 × DistanceBetweenPlatforms, so 0.5 gives 0.
 		Vector3 position = new Vector3((0.7f * relativeX - 0.35f) * GameLogic.Instance.DistanceBetweenPlatforms, collectableSpawnHeight, 0);
-		GameObject collectable = Instantiate(collectablePrefab, position, Quaternion.identity) as GameObject;
+		GameObject collectable = Instantiate(collectablePrefab, position, Quaternion.identity);
 		collectable.transform.SetParent(platform.transform, false);
 		platform.Item = collectable.GetComponent<Collectables>();
 	}
@@ -258,7 +258,7 @@ public class Column : MonoBehaviour
 	void SpawnCoin (float relativeX, int coinIndex, Platform platform)
 	{
 		Vector3 position = new Vector3((0.7f * relativeX - 0.35f) * GameLogic.Instance.DistanceBetweenPlatforms, GameLogic.Instance.CollectableSpawnHeight, 0);
-		GameObject collectable = Instantiate(GameLogic.Instance.coinPrefabs[coinIndex], position, Quaternion.identity) as GameObject;
+		GameObject collectable = Instantiate(GameLogic.Instance.coinPrefabs[coinIndex], position, Quaternion.identity);
 		collectable.transform.SetParent(platform.transform, false);
 		platform.Coins.Add(collectable.GetComponent<Collectables>());
 	}
@@ -336,7 +336,7 @@ public class Column : MonoBehaviour
 		
 		if (monster == null)
 		{
-			monster = Instantiate(GameLogic.Instance.MonsterPrefabs[index], monsterOffset, Quaternion.identity) as GameObject;
+			monster = Instantiate(GameLogic.Instance.MonsterPrefabs[index], monsterOffset, Quaternion.identity);
 			monster.SetActive(true);
 		}
 		// Reparenting moves a reused monster out of the pool object.

@@ -414,7 +414,7 @@ public class GameLogic : MonoBehaviour
         {
             newPrefab = feedbackPrefabs[feedbackPrefabs.Count - 1];
         }
-        var obj = Instantiate(newPrefab, position, Quaternion.identity) as GameObject;
+        var obj = Instantiate(newPrefab, position, Quaternion.identity);
         Destroy(obj, 1);
     }
     public List<GameObject> MonsterPrefabs
@@ -896,7 +896,7 @@ public class GameLogic : MonoBehaviour
         }
         else
         {
-            var column = Instantiate(columnPrefab, previousColumn.transform.position + Vector3.right * distanceBetweenPlatforms, Quaternion.identity) as GameObject;
+            var column = Instantiate(columnPrefab, previousColumn.transform.position + Vector3.right * distanceBetweenPlatforms, Quaternion.identity);
             spawnRef = column.GetComponent<Column>();
             spawnRef.transform.SetParent(columnGrandParent.transform, false);
         }

@@ -1382,12 +1382,12 @@ public class GameUI : MonoBehaviour {
 		for(int i = 0; i < 22; i++) {
 			// Entry 10 uses the slider prefab. It is the only achievement with a progress count.
 			if(i == 10) {
-				var go = Instantiate(achiSpecPrefab, transform.position, Quaternion.identity) as GameObject;
+				var go = Instantiate(achiSpecPrefab, transform.position, Quaternion.identity);
 				SetAchievementObject(go, i, true);
 				go.transform.SetParent(scrollRectContentTransform, false);
 				achiObjects.Add(go);				
 			} else {
-				var go = Instantiate (achiPrefab, transform.position, Quaternion.identity) as GameObject;				
+				var go = Instantiate (achiPrefab, transform.position, Quaternion.identity);				
 				SetAchievementObject(go, i, false);
 				go.transform.SetParent (scrollRectContentTransform, false);
 				achiObjects.Add (go);

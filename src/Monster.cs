@@ -143,7 +143,7 @@ public class Monster : MonoBehaviour
 	/// </summary>
 	public void AddMultiplier(int multiplier)
 	{
-		scoreMultiplier = (int)Mathf.Pow(2.0f, (float)multiplier);
+		scoreMultiplier = (int)Mathf.Pow(2.0f, multiplier);
 	}
 
 	/// <summary>

@@ -1142,7 +1142,7 @@ public class Player : MonoBehaviour
 	public void OnTrapReset()
 	{
 		gotBurned = false;
-		GameLogic.Instance.store.skinsUI.ResetSheepSkin();;
+		GameLogic.Instance.store.skinsUI.ResetSheepSkin();
 		playerAnimator.enabled = true;
 	}
 

@@ -224,8 +224,7 @@ public class Profile : MonoBehaviour
     {
         if (!File.Exists(path))
         {
-            FileStream fsTmp = File.Create(path);
-            fsTmp.Close();
+            File.Create(path).Close();
 
             SaveReferenceSchema();
         }
@@ -240,8 +239,7 @@ public class Profile : MonoBehaviour
         {
             br.Close();
             sr.Close();
-            FileStream fsTmp = File.Create(path);
-            fsTmp.Close();
+            File.Create(path).Close();
             
             SaveReferenceSchema();
             sr = File.OpenRead(path);

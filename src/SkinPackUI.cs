@@ -77,7 +77,7 @@ public class SkinPackUI : MonoBehaviour, IPointerClickHandler {
     private void Select()
     {
         selected = true;
-        txtUnlock.gameObject.SetActive(!true);
+        txtUnlock.gameObject.SetActive(false);
         txtUnlocked.gameObject.SetActive(false);
         txtPrice.gameObject.SetActive(false);
         txtSelected.gameObject.SetActive(true);
