@@ -450,8 +450,8 @@ public class GameLogic : MonoBehaviour
     /// <summary>
     /// Indexed by (int)Monster.Id, so there is one slot per monster kind.
     /// </summary>
-    int[] monstersDefeated = new int[4];
-    int[] monstersUndefeated = new int[4];
+    int[] monstersDefeated = new int[(int)Monster.Id.Count];
+    int[] monstersUndefeated = new int[(int)Monster.Id.Count];
 
     List<Achievement> newAchievements = new List<Achievement>();
 

@@ -1112,10 +1112,9 @@ public class GameUI : MonoBehaviour {
 	public void ShowEndLevelScreens(bool bonusLife, bool newSkill, bool speedUp) {
 		mainEndLevelPanel.SetActive(true);
 		backgroundOverlayObject.SetActive (true);
-		// The indices follow the EndLevelBonus order: Life, Unlock, Speed.
-		endLevelBonuses[0] = bonusLife;
-		endLevelBonuses[1] = newSkill;
-		endLevelBonuses[2] = speedUp;
+		endLevelBonuses[(int)EndLevelBonus.Life] = bonusLife;
+		endLevelBonuses[(int)EndLevelBonus.Unlock] = newSkill;
+		endLevelBonuses[(int)EndLevelBonus.Speed] = speedUp;
 		endLevelScreen = TransitionScreen.LevelComplete;
 	}
 	public void NextEndLevelScreen() {
@@ -1380,8 +1379,8 @@ public class GameUI : MonoBehaviour {
 
 	private void InitializeAchievementObjects() {
 		for(int i = 0; i < 22; i++) {
-			// Entry 10 uses the slider prefab. It is the only achievement with a progress count.
-			if(i == 10) {
+			// PlayGameXTimes uses the slider prefab. It is the only achievement with a progress count.
+			if(i == (int)Achievement.Id.PlayGameXTimes) {
 				var go = Instantiate(achiSpecPrefab, transform.position, Quaternion.identity);
 				SetAchievementObject(go, i, true);
 				go.transform.SetParent(scrollRectContentTransform, false);
@@ -1397,7 +1396,7 @@ public class GameUI : MonoBehaviour {
 
 	private void UpdateAchievementObjects() {
 		for(int i = 0; i < achiObjects.Count; i++) {
-			if(i == 10) {
+			if(i == (int)Achievement.Id.PlayGameXTimes) {
 				SetAchievementObject(achiObjects[i], i , true);
 			} else {
 				SetAchievementObject(achiObjects[i], i, false);
@@ -1412,8 +1411,8 @@ public class GameUI : MonoBehaviour {
 						
 			sliderUI.txtName.text = GameLogic.Instance.achiMng.Achievements [index].achievementName;
 			sliderUI.txtDescription.text = GameLogic.Instance.achiMng.Achievements [index].achievementDescription;
-			sliderUI.sliProgress.value = GameLogic.Instance.achiMng.Achievements [10].Count;
-			sliderUI.txtProgress.text = string.Format ("{0} / {1}", GameLogic.Instance.achiMng.Achievements [10].Count, GameLogic.Instance.achiMng.Achievements [10].TargetValue); 
+			sliderUI.sliProgress.value = GameLogic.Instance.achiMng.Achievements [(int)Achievement.Id.PlayGameXTimes].Count;
+			sliderUI.txtProgress.text = string.Format ("{0} / {1}", GameLogic.Instance.achiMng.Achievements [(int)Achievement.Id.PlayGameXTimes].Count, GameLogic.Instance.achiMng.Achievements [(int)Achievement.Id.PlayGameXTimes].TargetValue); 
 
 			if (GameLogic.Instance.achiMng.Achievements [index].Confirmed) {
 				sliderUI.imgIcon.sprite = GameLogic.Instance.achiMng.Achievements [index].icon;

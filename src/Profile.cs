@@ -26,7 +26,7 @@ public class Profile : MonoBehaviour
 
     private int startSpeed = 6;
 
-    private int[] _monstersDefeated = new int[4];
+    private int[] _monstersDefeated = new int[(int)Monster.Id.Count];
 
     private int[] _highscores = new int[10];
 
