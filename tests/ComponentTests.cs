@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 19: the small components.</summary>
+/// <summary>The small components.</summary>
 public class ComponentTests : GameTest
 {
     static int Count(string name)

@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job 6: endless mode.</summary>
+/// <summary>Endless mode.</summary>
 public class EndlessTests : GameTest
 {
     [Fact]

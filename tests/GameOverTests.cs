@@ -1,7 +1,7 @@
 using System.IO;
 using Xunit;
 
-/// <summary>Jobs 8 and 9: out of lives, then game over and its screens.</summary>
+/// <summary>Out of lives, then game over and its screens.</summary>
 public class GameOverTests : GameTest
 {
     [Fact]

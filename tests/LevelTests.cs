@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 3: the level up and its end-level screens.</summary>
+/// <summary>The level up and its end-level screens.</summary>
 public class LevelTests : GameTest
 {
     [Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 10 to 13: the belts, achievements and high-score screens, and the options.</summary>
+/// <summary>The belts, achievements and high-score screens, and the options.</summary>
 public class MenuTests : GameTest
 {
     [Fact]

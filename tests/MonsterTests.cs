@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 4 and 5: scrolls, abilities, monsters and the combat sequence.</summary>
+/// <summary>Scrolls, abilities, monsters and the combat sequence.</summary>
 public class MonsterTests : GameTest
 {
     static Monster MonsterAhead()

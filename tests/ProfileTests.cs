@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Jobs 17 and 18: the tutorial and the profile across a restart of the program.</summary>
+/// <summary>The tutorial and the profile across a restart of the program.</summary>
 public class ProfileTests : GameTest
 {
     [Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules the jobs rest on: achievements, coins and charges, lives, skills, monster spawns,
+/// <summary>The rules the game rests on: achievements, coins and charges, lives, skills, monster spawns,
 /// belts and the high-score table.</summary>
 public class RuleTests : GameTest
 {

@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1, 2 and 7: the start, a classic game, pause, restart, exit and quit.</summary>
+/// <summary>The start, a classic game, pause, restart, exit and quit.</summary>
 public class StartAndPlayTests : GameTest
 {
     [Fact]

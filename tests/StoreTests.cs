@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 14 to 16: the store, the skins and the ads.</summary>
+/// <summary>The store, the skins and the ads.</summary>
 public class StoreTests : GameTest
 {
     static void WatchAds(int count)
