@@ -716,27 +716,27 @@ public class Player : MonoBehaviour
 			for(int i = 0; i < activeMonsterList.Count; i++)
 			{
 				Monster currentMonster = activeMonsterList[i];
-				float deathRange = this.deathRange;
+				float speciesRange = deathRange;
 				switch(currentMonster.mType)
 				{
 				case Monster.Id.Rabbit:
-					deathRange = animationRangeRabbit;
+					speciesRange = animationRangeRabbit;
 					break;
 				case Monster.Id.Pig:
-					deathRange = animationRangePig;
+					speciesRange = animationRangePig;
 					break;
 				case Monster.Id.Dog:
-					deathRange = animationRangeDog;
+					speciesRange = animationRangeDog;
 					break;
 				case Monster.Id.Cow:
-					deathRange = animationRangeCow;
+					speciesRange = animationRangeCow;
 					break;
 				}
-				if(CheckMonsterPass(currentMonster.transform.position, deathRange) && !currentMonster.KnockedOut)
+				if(CheckMonsterPass(currentMonster.transform.position, speciesRange) && !currentMonster.KnockedOut)
 				{
 					// Inside the species range, the monster only interacts when already defeated
 					// or when the player is within the default deathRange.
-					if(currentMonster.Defeated || CheckMonsterPass(currentMonster.transform.position, this.deathRange)) {
+					if(currentMonster.Defeated || CheckMonsterPass(currentMonster.transform.position, deathRange)) {
 						currentMonster.Interact();
 					}
 				} else if(CheckMonsterPass(currentMonster.transform.position, animationRange) && !triggeredOnce) {

@@ -108,7 +108,7 @@ public class Profile : MonoBehaviour
     public void Initialize()
     {
         path = Application.persistentDataPath + "/Profile.txt";
-        LoadFromSchemeFile();
+        LoadFromSchemaFile();
 
         unlockedSkins[0] = true;
 
@@ -220,7 +220,7 @@ public class Profile : MonoBehaviour
     }
 
     #region I/O
-    private void LoadFromSchemeFile()
+    private void LoadFromSchemaFile()
     {
         if (!File.Exists(path))
         {
@@ -233,9 +233,9 @@ public class Profile : MonoBehaviour
         BinaryReader br = new BinaryReader(sr);
 
         int testValue = br.ReadInt32();
-        int versionScheme = br.ReadInt32();
+        int versionSchema = br.ReadInt32();
 
-        if (version != versionScheme)
+        if (version != versionSchema)
         {
             br.Close();
             sr.Close();
@@ -245,7 +245,7 @@ public class Profile : MonoBehaviour
             sr = File.OpenRead(path);
             br = new BinaryReader(sr);
             testValue = br.ReadInt32();
-            versionScheme = br.ReadInt32();
+            versionSchema = br.ReadInt32();
         }
 
         Debug.Log("Version is " + version);
