@@ -1379,7 +1379,8 @@ public class GameUI : MonoBehaviour {
 
 	private void InitializeAchievementObjects() {
 		for(int i = 0; i < 22; i++) {
-			// PlayGameXTimes uses the slider prefab. It is the only achievement with a progress count.
+			// PlayGameXTimes uses the slider prefab. It is the only achievement with a progress
+			// count.
 			if(i == (int)Achievement.Id.PlayGameXTimes) {
 				var go = Instantiate(achiSpecPrefab, transform.position, Quaternion.identity);
 				SetAchievementObject(go, i, true);

@@ -686,7 +686,8 @@ public class Player : MonoBehaviour
 							{
 								currentItem.Interact();
 							} else {
-								// Not collected this frame: the other platforms and the monster checks still run.
+								// Not collected this frame: the other platforms and the monster checks
+								// still run.
 								continue;
 							}
 
